@@ -463,7 +463,7 @@ namespace DAQ
         /// Copies recursively and overwrites files of the same name. Files that exist only at the
         /// destination are left in place.
         /// </summary>
-        private static void CopyFolder(string sourceFolderPath, string destinationFolderPath)
+        internal static void CopyFolder(string sourceFolderPath, string destinationFolderPath)
         {
             // Create the destination folder if it doesn't exist
             if (!Directory.Exists(destinationFolderPath))
