@@ -74,6 +74,19 @@ namespace DAQ.Tests
 
         public void WaitForTerminal(string text) => Rig.WaitUntil(() => Terminal.Contains(text));
 
+        /// <summary>Waits for the dialog with this title or prompt, types the text and presses OK.</summary>
+        public void Answer(string title, string text)
+        {
+            Form dialog = null;
+            Func<Form> find = () => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == title || f.Controls.OfType<Label>().Any(l => l.Text == title));
+            Rig.WaitUntil(() => (dialog = (Form)Home.Invoke(find)) != null);
+            Home.Invoke(new Action(() =>
+            {
+                foreach (TextBox box in dialog.Controls.OfType<TextBox>()) box.Text = text;
+                dialog.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            }));
+        }
+
         public T Field<T>(string name) => (T)typeof(HomeDataLog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Home);
 
         public void Dispose()
