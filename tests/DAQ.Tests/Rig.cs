@@ -87,7 +87,13 @@ namespace DAQ.Tests
             }));
         }
 
-        public T Field<T>(string name) => (T)typeof(HomeDataLog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Home);
+        /// <summary>Raises the timer's Tick on the window thread, as the timer does.</summary>
+        public void Tick(string timer)
+        {
+            object field = typeof(HomeDataLog).GetField(timer, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Home);
+            MethodInfo onTick = typeof(System.Windows.Forms.Timer).GetMethod("OnTick", BindingFlags.NonPublic | BindingFlags.Instance);
+            Home.Invoke(new Action(() => onTick.Invoke(field, new object[] { EventArgs.Empty })));
+        }
 
         public void Dispose()
         {
