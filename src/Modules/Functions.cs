@@ -106,8 +106,9 @@ namespace DAQ.Modules
             double rmsQ = Math.Sqrt(sq.Select(x => x * x).Average());
 
 
-            // Calculate the cross-correlation between waveform1 and waveform2
-            double crossCorrelation = sp.Zip(sq, (x1, x2) => x1 * x2).Sum();
+            // Calculate the cross-correlation between waveform1 and waveform2, the mean of the
+            // sample products like the two RMS values
+            double crossCorrelation = sp.Zip(sq, (x1, x2) => x1 * x2).Average();
 
 
             // Calculate the power factor
