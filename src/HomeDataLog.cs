@@ -16,6 +16,7 @@ namespace DAQ
         Thread usbThread;
         serialHandler port;
         bool isAlerted = false;
+        readonly object logLock = new object();
         public HomeDataLog()
         {
             InitializeComponent();
@@ -56,7 +57,8 @@ namespace DAQ
 
 
 
-                // Write data to the text file
+                // Write data to the text file; the serial thread and the UI thread take turns
+                lock (logLock)
                 using (StreamWriter writer = File.AppendText(filePath))
                 {
                     writer.WriteLine(current.ToString() + "   -  " + text);
@@ -267,11 +269,15 @@ namespace DAQ
         public void CreateNewFile(byte[] data)
         {
             string path = NewFolderCreate();
-            // Names are unique only to the second. A second event within the same second
-            // overwrites the earlier file, because of FileMode.Create.
+            // Names carry the time to the second. A second event within the same second gets a
+            // number after the time, so the earlier file is kept.
             string time = DateTime.Now.ToString("yyyy MM dd HH mm ss").ToString();
             string fileName = "eventdata_" + time + ".daa";
             fileName = Path.Combine(path, fileName);
+            for (int number = 2; File.Exists(fileName); number++)
+            {
+                fileName = Path.Combine(path, "eventdata_" + time + " " + number + ".daa");
+            }
 
 
             using (FileStream fs = new FileStream(fileName, FileMode.Create))

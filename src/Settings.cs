@@ -45,8 +45,8 @@ namespace DAQ
             // read the xml config file
             while (!XmlDataStream.EOF)
             {
-                // ReadElementString already advances past the element, so the next Read can skip a
-                // sibling that follows with no whitespace between.
+                // ReadString stops on the end tag, so the next Read reaches a sibling that follows
+                // with no whitespace between.
                 XmlDataStream.Read();
 
                 if (XmlDataStream.NodeType == XmlNodeType.Element)
@@ -56,13 +56,13 @@ namespace DAQ
                     switch (XmlDataStream.Name)
                     {
                         case "USBconnection":
-                            USBconnection = XmlDataStream.ReadElementString();
+                            USBconnection = XmlDataStream.ReadString();
                             break;
                         case "EthernetConnection":
-                            EthernetConnection = XmlDataStream.ReadElementString();
+                            EthernetConnection = XmlDataStream.ReadString();
                             break;
                         case "PreferredConnection":
-                            PreferredConnection = XmlDataStream.ReadElementString();
+                            PreferredConnection = XmlDataStream.ReadString();
                             break;
                     }
                 }

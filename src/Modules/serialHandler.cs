@@ -24,7 +24,7 @@ namespace DAQ.Modules
 
         /// <summary>
         /// Holds bytes across DataReceived events until a frame is passed on. It is emptied after
-        /// each callback and also when its count passes 2400005.
+        /// each callback, on open and discard, and also when its count passes 2400005.
         /// </summary>
         private List<byte> receiveBufferList = new List<byte>();
         
@@ -58,6 +58,7 @@ namespace DAQ.Modules
             _serialPort.ReceivedBytesThreshold = 1;
             _serialPort.ReadBufferSize = 25000;
             _serialPort.ReadTimeout = 208000;
+            this.receiveBufferList.Clear();
             // Reserves room for about 3,000,000 bytes, which is more than the 2400005-byte frame
             // checked in the handler.
             this.receiveBufferList.Capacity = 3000000;
@@ -90,6 +91,7 @@ namespace DAQ.Modules
             {
                 _serialPort.DiscardInBuffer();
             }
+            receiveBufferList.Clear();
         }
         /// <summary>
         /// Get current port 
@@ -154,8 +156,8 @@ namespace DAQ.Modules
                 Console.WriteLine("Capacity:" + receiveBufferList.Capacity);
                 Console.WriteLine("Have Byte in Buffer:" + bytesToRead + " In Module: " + BitConverter.ToString(receiveBuffer));
                 // Each branch looks only at the first bytes of the current chunk, not at the
-                // accumulated list. If a chunk has fewer than 3 bytes, indexing it throws.
-                if (receiveBuffer[0] == 0xAA)
+                // accumulated list. A chunk of fewer than 3 bytes is kept as a continuation.
+                if (receiveBuffer[0] == 0xAA && bytesToRead > 2)
                 {
                     if (receiveBuffer[1] == 0xC0)
                     {
@@ -166,6 +168,10 @@ namespace DAQ.Modules
                             // before data arrives. Without one it throws NullReferenceException.
                             _dataReceivedCallback(receiveBufferList.ToArray());
                             receiveBufferList.Clear();
+                        }
+                        else
+                        {
+                            receiveBufferList.AddRange(receiveBuffer);
                         }
 
                     }

@@ -182,6 +182,7 @@ namespace DAQ.Modules
             _serialPort.StopBits = StopBits.One;
             _serialPort.ReceivedBytesThreshold = 1;
             _serialPort.ReadBufferSize = 25000;
+            bytesRead = 0;
             // An exception from Open is swallowed, so a failed open shows only as isConnected
             // returning false.
             try
@@ -209,6 +210,7 @@ namespace DAQ.Modules
             {
                 _serialPort.DiscardInBuffer();
             }
+            bytesRead = 0;
         }
         /// <summary>
         /// Get current port 
@@ -243,8 +245,9 @@ namespace DAQ.Modules
         private static byte[] receiveBuffer = new byte[20000 + 2];
         private static int bytesRead = 0;
         /// <summary>
-        /// Frames are fixed at 20002 bytes. Bytes are copied until the buffer is full, and then the
-        /// buffer is passed on whole. Any extra bytes in the same read start the next frame.
+        /// Frames are fixed at 20002 bytes and start with 0xAA. Bytes are copied until the buffer is
+        /// full, and then the buffer is passed on whole. Any extra bytes in the same read start the
+        /// next frame.
         /// </summary>
         private void SerialPort_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
@@ -254,6 +257,12 @@ namespace DAQ.Modules
             int offset = 0;
             while (offset < received)
             {
+                // A frame starts only at the header, so bytes before it are skipped.
+                if (bytesRead == 0 && receive[offset] != 0xAA)
+                {
+                    offset++;
+                    continue;
+                }
                 // Copy the received data into the receive buffer
                 int count = Math.Min(received - offset, receiveBuffer.Length - bytesRead);
                 Array.Copy(receive, offset, receiveBuffer, bytesRead, count);
@@ -263,9 +272,6 @@ namespace DAQ.Modules
                 // Check if we have received the complete data and process it
                 if (bytesRead >= receiveBuffer.Length)
                 {
-                    // A full buffer that does not start with 0xAA is dropped, and because the
-                    // count is reset, the next block starts at a fixed offset and may stay
-                    // misaligned.
                     if (receiveBuffer[0] == 0xAA)
                     {
                         // Convert the received bytes to a hex string

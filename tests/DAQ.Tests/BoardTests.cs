@@ -23,17 +23,28 @@ namespace DAQ.Tests
             using (var board = new Board())
             using (var window = new Window())
             {
+                // Two events within one second keep two files.
                 byte[] small = { 0xAA, 0xE1, 0x03, 0x01, 0x02, 0x03, 0xBB };
+                Rig.WaitUntil(() => DateTime.Now.Millisecond < 100);
                 board.Send(small);
-                Rig.WaitUntil(() => small.SequenceEqual(EventFile() ?? new byte[0]));
+                System.Threading.Thread.Sleep(200);
+                board.Send(small);
+                Rig.WaitUntil(() => Directory.GetFiles(Rig.DaqData, "eventdata_*.daa").Length == 2);
                 window.WaitForTerminal("File Created :" + Path.Combine(Rig.DaqData, "eventdata_"));
-                File.Delete(Directory.GetFiles(Rig.DaqData, "eventdata_*.daa")[0]);
+                foreach (string file in Directory.GetFiles(Rig.DaqData, "eventdata_*.daa"))
+                {
+                    Rig.WaitUntil(() => small.SequenceEqual(File.ReadAllBytes(file)));
+                    File.Delete(file);
+                }
 
+                // The header byte alone in the first chunk.
                 byte[] record = new byte[2400005];
                 record[0] = 0xAA;
                 record[1] = 0xE1;
                 record[record.Length - 1] = 0xBB;
-                for (int start = 0; start < record.Length; start += 1000000)
+                board.Send(record.Take(1).ToArray());
+                System.Threading.Thread.Sleep(300);
+                for (int start = 1; start < record.Length; start += 1000000)
                 {
                     board.Send(record.Skip(start).Take(1000000).ToArray());
                 }
@@ -116,12 +127,17 @@ namespace DAQ.Tests
                 block[0] = 0xAA;
                 board.Send(block.Take(7000).ToArray());
                 board.Send(block.Skip(7000).ToArray());
-                board.Send(new byte[20002]);
+                // Bytes before a header are skipped; a discard drops the part of a frame.
+                board.Send(new byte[3]);
                 board.Send(block);
-                Rig.WaitUntil(() => { lock (texts) return texts.Count == 2; });
+                board.Send(block.Take(7000).ToArray());
+                System.Threading.Thread.Sleep(500);
+                module.DiscardInBuffer();
+                board.Send(block);
+                Rig.WaitUntil(() => { lock (texts) return texts.Count == 3; });
                 System.Threading.Thread.Sleep(500);
                 Assert.All(texts, text => Assert.Equal(BitConverter.ToString(block).Replace("-", ""), text));
-                Assert.Equal(2, texts.Count);
+                Assert.Equal(3, texts.Count);
                 module.ClosePort();
             }
         }
