@@ -258,7 +258,7 @@ namespace DAQ.Modules
             while (offset < received)
             {
                 // A frame starts only at the header, so bytes before it are skipped.
-                if (bytesRead == 0 && receive[offset] != 0xAA)
+                if (bytesRead == 0 && receive[offset] != Header)
                 {
                     offset++;
                     continue;
@@ -272,7 +272,7 @@ namespace DAQ.Modules
                 // Check if we have received the complete data and process it
                 if (bytesRead >= receiveBuffer.Length)
                 {
-                    if (receiveBuffer[0] == 0xAA)
+                    if (receiveBuffer[0] == Header)
                     {
                         // Convert the received bytes to a hex string
                         string receivedDataString = BitConverter.ToString(receiveBuffer, 0, receiveBuffer.Length).Replace("-", "");
