@@ -150,13 +150,13 @@ namespace DAQ
 
                 // The startup threshold is sent only when both stored settings parse as integers.
                 // They are not range-checked here.
-                if (int.TryParse(thresoldInSetting, out int result))
+                if (int.TryParse(thresoldInSetting, out int volt))
                 {
-                    if (int.TryParse(currentThresoldInSetting, out int result1))
+                    if (int.TryParse(currentThresoldInSetting, out int amp))
                     {
 
                         //First Time Intializing
-                        sendConfig(result, result1);
+                        sendConfig(volt, amp);
                     }
                 }
 
@@ -407,24 +407,24 @@ namespace DAQ
         private void button1_Click(object sender, EventArgs e)
         {
             string V_Thresold = Microsoft.VisualBasic.Interaction.InputBox("Enter Voltage Thresold 0-2000V", "Voltage Thresold");
-            if (int.TryParse(V_Thresold, out int result))
+            if (int.TryParse(V_Thresold, out int volt))
             {
-                if ((result >= 0 && result <= 2000))
+                if ((volt >= 0 && volt <= 2000))
                 {
                     // InputBox returns an empty string on Cancel. TryParse then fails, and the
                     // dialog ends without any message.
                     string I_Thresold = Microsoft.VisualBasic.Interaction.InputBox("Enter Current Thresold 10-200A");
-                    if (int.TryParse(I_Thresold, out int result1))
+                    if (int.TryParse(I_Thresold, out int amp))
                     {
-                        if ((result1 >= 10 && result1 <= 200))
+                        if ((amp >= 10 && amp <= 200))
                         {
                             // Saving before sending lets HomeDataLog_Load resend these values on
                             // the next start.
-                            Settings.Default.thresholdVi = result.ToString();
-                            Settings.Default.thresholdiValue = result1.ToString();
+                            Settings.Default.thresholdVi = volt.ToString();
+                            Settings.Default.thresholdiValue = amp.ToString();
                             Settings.Default.Save();
-                            AddtoTerminal("Voltage and threshold config saved | V:" + result + " I:" + result1);
-                            sendConfig(result, result1);
+                            AddtoTerminal("Voltage and threshold config saved | V:" + volt + " I:" + amp);
+                            sendConfig(volt, amp);
                         }
                         else
                         {
@@ -556,13 +556,13 @@ namespace DAQ
 
                                     if (values.Length == 2)
                                     {
-                                        int value1 = int.Parse(values[0]);
-                                        int value2 = int.Parse(values[1]);
+                                        int volt = int.Parse(values[0]);
+                                        int amp = int.Parse(values[1]);
 
-                                        Console.WriteLine($"Value 1: {value1}, Value 2: {value2}");
-                                        AddtoTerminal($"Value Volt: {value1}, Value Amp: {value2}");
+                                        Console.WriteLine($"Value 1: {volt}, Value 2: {amp}");
+                                        AddtoTerminal($"Value Volt: {volt}, Value Amp: {amp}");
 
-                                        sendConfigfromFile(value1, value2);
+                                        sendConfigfromFile(volt, amp);
                                     }
                                     else
                                     {
