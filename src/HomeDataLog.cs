@@ -271,7 +271,7 @@ namespace DAQ
             string path = NewFolderCreate();
             // Names carry the time to the second. A second event within the same second gets a
             // number after the time, so the earlier file is kept.
-            string time = DateTime.Now.ToString("yyyy MM dd HH mm ss").ToString();
+            string time = DateTime.Now.ToString("yyyy MM dd HH mm ss");
             string fileName = "eventdata_" + time + ".daa";
             fileName = Path.Combine(path, fileName);
             for (int number = 2; File.Exists(fileName); number++)
@@ -503,8 +503,7 @@ namespace DAQ
         {
             using (StreamReader reader = new StreamReader(filePath))
             {
-                string firstLine = reader.ReadLine();
-                return firstLine;
+                return reader.ReadLine();
             }
         }
         private void USBMonitor()
@@ -539,8 +538,7 @@ namespace DAQ
 
                         // Checking if Thersold config file exist 
                         AddtoTerminal("Checking for Threshold File at "+driveLetter+"/UPD");
-                        string driveRootPath = driveLetter;
-                        string filePath = Path.Combine(driveRootPath, "UPD", "THR.TXT");
+                        string filePath = Path.Combine(driveLetter, "UPD", "THR.TXT");
 
                         try
                         {
@@ -587,7 +585,7 @@ namespace DAQ
                         // Folder updations
                         string sourceFolderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "DAQ Data");
 
-                        string destinationFolderPath = Path.Combine(driveRootPath, "DAQ Data");
+                        string destinationFolderPath = Path.Combine(driveLetter, "DAQ Data");
 
                         AddtoTerminal("Started Copying to :" + drive["Model"]?.ToString());
                         try
